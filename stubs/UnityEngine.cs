@@ -119,11 +119,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -220,11 +217,12 @@ namespace UnityEngine
             for (int frame = (int)Math.Round(seconds / Time.deltaTime); frame > 0; frame--)
             {
                 Time.time += Time.deltaTime;
-                foreach (MonoBehaviour behaviour in Behaviours())
+                List<MonoBehaviour> behaviours = Behaviours();
+                foreach (MonoBehaviour behaviour in behaviours)
                     if (behaviour.enabled)
                         behaviour.Send("Update");
 
-                foreach (MonoBehaviour behaviour in Behaviours())
+                foreach (MonoBehaviour behaviour in behaviours)
                 {
                     foreach (Coroutine coroutine in behaviour.coroutines.Where(c => c.resumeTime <= Time.time).ToList())
                         coroutine.Resume();
