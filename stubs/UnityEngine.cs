@@ -197,7 +197,7 @@ namespace UnityEngine
     {
         public static void Quit()
         {
-            foreach (MonoBehaviour behaviour in Engine.Behaviours())
+            foreach (MonoBehaviour behaviour in GameObject.FindObjectsOfType<MonoBehaviour>())
                 behaviour.Send("OnApplicationQuit");
         }
     }
@@ -207,17 +207,12 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
 
-        internal static List<MonoBehaviour> Behaviours()
-        {
-            return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-        }
-
         public static void RunFor(float seconds)
         {
             for (int frame = (int)Math.Round(seconds / Time.deltaTime); frame > 0; frame--)
             {
                 Time.time += Time.deltaTime;
-                List<MonoBehaviour> behaviours = Behaviours();
+                MonoBehaviour[] behaviours = GameObject.FindObjectsOfType<MonoBehaviour>();
                 foreach (MonoBehaviour behaviour in behaviours)
                     if (behaviour.enabled)
                         behaviour.Send("Update");
@@ -253,7 +248,7 @@ namespace UnityEngine.SceneManagement
 
             Engine.objects.Clear(); // ends the current scene's objects
             buildScene();
-            foreach (MonoBehaviour behaviour in Engine.Behaviours())
+            foreach (MonoBehaviour behaviour in GameObject.FindObjectsOfType<MonoBehaviour>())
                 if (behaviour.enabled)
                     behaviour.Send("Start");
         }
