@@ -121,7 +121,6 @@ public class DriverDutyManager : MonoBehaviour
     // Driving Timer Controls
     public void StartDriving()
     {
-        ResetDrivingTimer();
         drivingActive = true;
         isOffDuty = false;
         offDutyTimer = 0f;
@@ -199,7 +198,7 @@ public class DriverDutyManager : MonoBehaviour
     {
         CheckCancelOffDuty("On Duty - Not Driving");
 
-        ResumeDriving();
+        PauseDriving();
 
         onDutyActive = true;
         seventyHourActive = true;

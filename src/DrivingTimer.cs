@@ -43,7 +43,6 @@ public class DrivingTimer : MonoBehaviour
 
     public void StartDrivingTimer()
     {
-        ResetTimer();
         timerRunning = true;
     }
 

@@ -90,11 +90,16 @@ public class ELogTests
         Assert.Equal("10:00:00", Text("DrivingText"));
         Assert.Equal("00:00:00", Text("OffDutyText"));
         Assert.Equal("Status: On Duty - Not Driving", Text("DutyStatusText"));
+        Engine.RunFor(60f); // not driving: the driving clock stays
+        Assert.Equal("10:00:00", Text("DrivingText"));
 
         eLog.SetSleeperBerth();
         Assert.Equal("Status: Sleeper Berth", Text("DutyStatusText"));
         eLog.SetPersonalConveyance();
         Assert.Equal("Status: Personal Conveyance", Text("DutyStatusText"));
+        eLog.StartDriving(); // driving again goes on from what is left
+        Engine.RunFor(60f);
+        Assert.Equal("09:59:00", Text("DrivingText"));
     }
 
     [Fact]
@@ -134,6 +139,9 @@ public class ELogTests
         Engine.RunFor(600f);
         Assert.Equal("08:00:00", Text("DrivingTimerText"));
         Engine.RunFor(60f);
+        Assert.Equal("07:59:00", Text("DrivingTimerText"));
+        drivingTimer.StopDrivingTimer();
+        drivingTimer.StartDrivingTimer(); // goes on from what is left
         Assert.Equal("07:59:00", Text("DrivingTimerText"));
     }
 
